@@ -150,7 +150,7 @@ namespace obmeno.VersionControl
             }
             // Only the paths are dependable on the returned object. If the download failed, its
             // lists are empty.
-            return clVC;
+            return clVC ?? new VersionControl_XML();
 
             
         }

@@ -49,11 +49,11 @@ namespace obmeno.VersionControl
         /// </summary>
         public ProduktVersion Clone()
         {
-            // The version is copied as a field, not through the property. That leaves m_clVersion
-            // on the clone at its default of all zeros instead of the parsed version.
+            // The version is copied through the property, so the clone's m_clVersion is parsed
+            // from it as well.
             ProduktVersion clProduktVersion = new ProduktVersion();
             clProduktVersion.m_dtLastChange = DateTime.Now;
-            clProduktVersion.m_csVersion = this.m_csVersion;
+            clProduktVersion.VersionProdukt = this.m_csVersion;
             clProduktVersion.m_csSetupFile = this.m_csSetupFile;
             clProduktVersion.m_bPayVersion = this.m_bPayVersion;
             return clProduktVersion;

@@ -52,6 +52,7 @@ namespace obmeno.Pilot.Manager
             m_NotifyIcon.Icon = Properties.Resources.Bildmarke_RGB;
             m_NotifyIcon.Text = "OBMENO-PILOTManager";
             m_NotifyIcon.ContextMenu = m_ContextMenu;
+            m_NotifyIcon.Click += new EventHandler(this.ToggleMainFormHandler);
             m_NotifyIcon.Visible = true;
 
             StartPilot();

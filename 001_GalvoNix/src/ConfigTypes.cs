@@ -5,8 +5,6 @@ using System.IO;
 
 using obmeno.Util;
 using obmeno.Pilot.Manager;
-using obmeno.WPF.OBMENO_ErrorPopUp;
-using obmeno.LizenzServer.Service;
 
 
 namespace GalvoNix

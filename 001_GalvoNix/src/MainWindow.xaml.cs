@@ -23,8 +23,6 @@ using System.Management;
 using System.IO.Compression;
 using System.IO;
 
-using obmeno.ChangeLog;
-
 namespace GalvoNix  {
     /// <summary>
     /// Interaktionslogik für MainWindow.xaml
@@ -67,6 +65,7 @@ namespace GalvoNix  {
                     System.Environment.Exit(0);
                 }
             }
+            CheckAutoRun();
         }
 
         private void Size() {

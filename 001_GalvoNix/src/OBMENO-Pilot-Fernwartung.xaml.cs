@@ -5,7 +5,6 @@ using System.Windows.Input;
 
 
 using obmeno.Util;
-using obmeno.ChangeLog;
 
 
 

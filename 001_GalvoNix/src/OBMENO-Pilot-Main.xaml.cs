@@ -18,6 +18,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using static aldenor.Tools.CL_aldenorString;
+using GalvoNix.Programm;
 
 namespace GalvoNix
 {

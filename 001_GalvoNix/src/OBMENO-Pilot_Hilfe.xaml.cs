@@ -6,15 +6,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Reflection;
 
-using obmeno.WPF.OBMENO_MessageBoxen.DispatcherExtension;
-using obmeno.WPF.OBMENO_MessageBoxen.MessageBox;
-using obmeno.WPF.OBMENO_Util;
 using obmeno.WPF.OBMENO_Button;
 
 using OBMENO_ChangeLog;
-using gtcResources;
 using obmeno.Pilot.Manager;
 using obmeno.Pilot.Manager.Types;
+using Enumerations = obmeno.Pilot.Manager.Enumerations;
 
 namespace GalvoNix
 {
@@ -136,7 +133,7 @@ namespace GalvoNix
                 ConfigProperties clConfigProperties = obmeno.Pilot.Manager.clConfig.Deserial_configProperties();
                 // The button state is read fresh from the stored config each time, not cached in
                 // this window.
-                if (clConfigProperties.AppRunningMode == Enumerations.AppRunningMode.Server)
+                if (clConfigProperties.AppRunningMode == Enumerations.AppRunningMode.Default)
                     obmenoButtonExtension.SetIsSelected(this.btn_AutoStart, true);
                 else
                     obmenoButtonExtension.SetIsSelected(this.btn_AutoStart, false);
@@ -172,10 +169,10 @@ namespace GalvoNix
             // then reads it again, so the button shows what was saved.
             ConfigProperties clConfigProperties = obmeno.Pilot.Manager.clConfig.Deserial_configProperties();
 
-            if (clConfigProperties.AppRunningMode == Enumerations.AppRunningMode.Server)
-                clConfigProperties.AppRunningMode = Enumerations.AppRunningMode.Client;
+            if (clConfigProperties.AppRunningMode == Enumerations.AppRunningMode.Default)
+                clConfigProperties.AppRunningMode = Enumerations.AppRunningMode.None;
             else
-                clConfigProperties.AppRunningMode = Enumerations.AppRunningMode.Server;
+                clConfigProperties.AppRunningMode = Enumerations.AppRunningMode.Default;
 
             obmeno.Pilot.Manager.clConfig.Serial_ConfigProperties(clConfigProperties);
 

@@ -18,6 +18,7 @@ using System.Threading;
 using obmeno.Util;
 using obmeno.WPF;
 using obmeno.WPF.OBMENO_Button;
+using GalvoNix.Programm;
 
 
 

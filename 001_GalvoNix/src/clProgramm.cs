@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.TextFormatting;
 
-namespace GalvoNix
+namespace GalvoNix.Programm
 {
     /// <summary>
     /// Every setter raises PropertyChanged even when the value is unchanged. The names passed must

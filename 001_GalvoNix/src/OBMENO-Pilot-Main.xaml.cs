@@ -207,7 +207,7 @@ namespace GalvoNix
                 m_nUpdates = 0;
             }
 
-            if (CL_Programms.m_ProgrammClose)
+            if (CL_Programms.m_ProgrammClose && CL_Tools.m_ProgrammClose)
             {
                 m_clMainWindow.WindowState = WindowState.Maximized;
             }
@@ -595,6 +595,7 @@ namespace GalvoNix
             App.m_clUserConfig.Settings.Language = m_Sprache.aktuellesLand.Code;
             App.m_clUserConfig.Save();
             App.SetLanguage(m_Sprache.aktuellesLand.Bribelia);
+            if (LanguageIsChanged != null) LanguageIsChanged(this, EventArgs.Empty);
             frm.Dispose();
             Translate();
 

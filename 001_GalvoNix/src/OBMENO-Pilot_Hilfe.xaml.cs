@@ -41,6 +41,7 @@ namespace GalvoNix
             // Translate writes to named controls, which only exist after InitializeComponent.
             InitializeComponent();
             Translate(null, EventArgs.Empty);
+            GalvoNix_Main.LanguageIsChanged += Translate;
             m_clParentPage = clParentPage;
         }
         #endregion

@@ -89,7 +89,7 @@ namespace GalvoNix
             // The inner message is added only when present and non-empty; otherwise an empty line
             // is written.
             string help = ex.InnerException != null && !string.IsNullOrEmpty(ex.InnerException.Message) ? ex.InnerException.Message : "";
-            Logger.writeToLogFile("Exception caught: " + ex.Message + "\n" + help + "\n" + ex.TargetSite.ToString() + Environment.StackTrace);
+            Logger.writeToLogFile("Exception caught: " + ex.Message + "\n" + help + "\n" + ex.TargetSite.ToString() + ex.StackTrace);
             MessageBox.Show("Exception caught: " + ex.Message + "\n" + help + "\n" + ex.TargetSite.ToString());
         }
     }

@@ -266,11 +266,14 @@ namespace GalvoNix
             string MachineName = string.Empty;
             // This reads the enclosure serial number, not the network host name. With several
             // enclosures the last one read wins. With none the result stays empty.
-            System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemEnclosure");
-
-            foreach (System.Management.ManagementObject queryObj in searcher.Get())
+            using (System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemEnclosure"))
+            using (System.Management.ManagementObjectCollection results = searcher.Get())
             {
-                MachineName = queryObj["SerialNumber"].ToString();
+                foreach (System.Management.ManagementObject queryObj in results)
+                {
+                    MachineName = queryObj["SerialNumber"].ToString();
+                    queryObj.Dispose();
+                }
             }
 
             return MachineName;

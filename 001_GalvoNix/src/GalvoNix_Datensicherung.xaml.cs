@@ -184,6 +184,8 @@ namespace GalvoNix
             SplashScreenClientLib.SplashScreenClient.Stop();
             PB_Status.Value = 0;
             System.Windows.Forms.Application.DoEvents();
+            Timer_Backup.Stop();
+            Timer_Backup.Tick -= new EventHandler(Timer_Backup_Tick);
             this.Close();
         }
         private void Close_NorbeRia()

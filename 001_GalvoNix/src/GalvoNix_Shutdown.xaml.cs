@@ -15,10 +15,10 @@ namespace GalvoNix
         public GalvoNix_Shutdown(int sec)
         {
             InitializeComponent();
-            this.Translate();
             // With sec = 10 the ticks show 9 down to 0. The 11th tick, about 11 seconds in,
             // reaches -1 and shuts down.
             m_nTime = sec - 1;
+            this.Translate();
 
             m_TimerUpdate.Interval = new TimeSpan(0, 0, 1);
             m_TimerUpdate.IsEnabled = true;
@@ -62,8 +62,8 @@ namespace GalvoNix
         private void Translate()
         {
             this.lbl_Kopf.Content = App.m_cl_gltcLanguageSettings.Translate("Titel_Herunterfahren", "Fehler");
-            // Shows 10 until the first tick, whatever sec was.
-            this.txt_Shutdown.Content = App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown1", "Fehler") + "10" + App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown2", "Fehler");
+            // Shows sec until the first tick.
+            this.txt_Shutdown.Content = App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown1", "Fehler") + (m_nTime + 1) + App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown2", "Fehler");
         }
     }
 }

@@ -55,7 +55,7 @@ namespace GalvoNix  {
 
             _Style();
 
-            if(!obmeno.Util.LaunchMe.CanRun()) this.Close();
+            if(!obmeno.Util.LaunchMe.CanRun()) System.Environment.Exit(0);
 
             if (App.m_clUserConfig.Settings.LizenzServer) {
                 // The licence is checked only when the licence-server setting is on. Without a

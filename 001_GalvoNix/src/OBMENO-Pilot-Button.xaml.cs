@@ -235,6 +235,7 @@ namespace GalvoNix
             _p.Start();
 
             string csResult = _p.StandardOutput.ReadToEnd();
+            _p.Dispose();
             csResult = csResult.Trim();
             return csResult;
         }
@@ -370,7 +371,7 @@ namespace GalvoNix
         public string Get_WindowsApp_InstallLocation(Programm.eProgramm _e_Programm)
         {
             // Get Path of Installed Programm
-            string csResult = this.RunPowerShell("Get-AppxPackage " + Get_WindowsApp_PackageFamilyName(_e_Programm) + " | Select InstallLocation");
+            string csResult = this.RunPowerShell("Get-AppxPackage " + Get_WindowsApp_Name(_e_Programm) + " | Select InstallLocation");
             csResult = csResult.Split('\n').Last();
             return csResult;
         }

@@ -154,7 +154,6 @@ namespace GalvoNix
                     catch (Exception ex)
                     {
                         Logger.writeToLogFile("Start of SplashScreenService fehlgeschlagen: " + ex.Message);
-                        return;
                     }
                 }
                 else
@@ -264,7 +263,7 @@ namespace GalvoNix
         {
             using (ObmenoMessageBox msgBox = new ObmenoMessageBox(MsgTitle.Information, ButLayout.YesNo, DefLinesCrLf(App.m_cl_gltcLanguageSettings.Translate("txt_Message_Backup", "Fehler")), new System.Drawing.Point(0, 0), new System.Drawing.Size(720, 560)))
             {
-                msgBox.ShowDialog();
+                if (msgBox.ShowDialog() == System.Windows.Forms.DialogResult.Yes) btn_backup_Click(btn_Main_Datensicherung, new RoutedEventArgs());
             }
         }
         /// <summary>
@@ -282,10 +281,10 @@ namespace GalvoNix
                     if (process.ProcessName == "TeamViewer") { return; }
                 }
 
-                ProcessStartInfo startInfo = new ProcessStartInfo();
+                ProcessStartInfo startInfo = new ProcessStartInfo(csFernwart);
                 startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-                Process.Start(csFernwart).StartInfo = startInfo;
+                using (Process.Start(startInfo)) { }
             }
         }
         /// <summary>
@@ -349,6 +348,8 @@ namespace GalvoNix
 
                         StreamReader clStreamReader = new StreamReader(clResponse.GetResponseStream());
                         string csValues = clStreamReader.ReadToEnd();
+                        clStreamReader.Close();
+                        clResponse.Close();
 
                         // Entferne Anführungszeichen
                         csValues = csValues.Trim('"');

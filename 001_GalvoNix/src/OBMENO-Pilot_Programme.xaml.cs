@@ -131,10 +131,11 @@ namespace GalvoNix  {
 
                 bool m_checkProgramm = false;
 
+                m_clParentPage.clStartInfo.FileName = string.Empty;
                 switch (_Button.Programm.Programm) {
                     case eProgramm.Navi:
-                        // If the configured file is missing, FileName keeps the value left from
-                        // the previous start.
+                        // If the configured file is missing, FileName stays empty and nothing is
+                        // started.
                         if (File.Exists(App.m_clUserConfig.Settings.Navi))
                             m_clParentPage.clStartInfo.FileName = App.m_clUserConfig.Settings.Navi;
                         m_checkProgramm = true;
@@ -173,7 +174,7 @@ namespace GalvoNix  {
                 }
                 m_clParentPage.clStartInfo.Arguments = "-Pilot";
 
-                bool bRun = true;
+                bool bRun = m_clParentPage.clStartInfo.FileName != string.Empty;
 
                 // Only Navi, Geo and Lokalisierung refuse to start while another matching program
                 // runs; the other programs start regardless.

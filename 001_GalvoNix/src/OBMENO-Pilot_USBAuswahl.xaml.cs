@@ -143,13 +143,15 @@ namespace GalvoNix  {
         }
 
         /// <summary>
-        /// Clearing the other list raises its SelectionChanged. That handler finds the flag set and
-        /// resets it, so the two handlers do not keep clearing each other.
+        /// Clearing the other list raises its SelectionChanged when it held a selection. That handler
+        /// finds the flag set, so the two handlers do not keep clearing each other; the flag is reset
+        /// after the clear either way.
         /// </summary>
         private void LiB_RemoveDrives_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             if(!m_Lock) {
                 m_Lock = true;
                 LiB_LokalDrives.SelectedIndex = -1;
+                m_Lock = false;
             }
             else
                 m_Lock = false;
@@ -160,6 +162,7 @@ namespace GalvoNix  {
             if (!m_Lock) {
                 m_Lock = true;
                 LiB_RemoveDrives.SelectedIndex = -1;
+                m_Lock = false;
             }
             else
                 m_Lock = false;

@@ -171,20 +171,32 @@ namespace obmeno.VersionControl
         public void Upload_XML_From_FTP()
         {
             FtpClient clFTP = new FtpClient(m_csFTP_Adress, m_csFTP_User, m_csFTP_Keyword);
-            clFTP.Login();
-            clFTP.Upload(m_csFullFileNameLokal);
-            clFTP.Close();
+            try
+            {
+                clFTP.Login();
+                clFTP.Upload(m_csFullFileNameLokal);
+            }
+            finally
+            {
+                clFTP.Close();
+            }
             
         }
 
         public void Download_XML_From_FTP()
         {
             FtpClient clFTP = new FtpClient(m_csFTP_Adress, m_csFTP_User, m_csFTP_Keyword);
-            clFTP.Login();
-            // The remote name is the same file name as the local list. It is stored under the
-            // separate server path.
-            clFTP.Download(m_csFileName, m_csFullFileNameServer);
-            clFTP.Close();
+            try
+            {
+                clFTP.Login();
+                // The remote name is the same file name as the local list. It is stored under the
+                // separate server path.
+                clFTP.Download(m_csFileName, m_csFullFileNameServer);
+            }
+            finally
+            {
+                clFTP.Close();
+            }
            
         }
 

@@ -239,10 +239,10 @@ namespace obmeno.Pilot.Manager
 
             m_ReallyClose = true;
 
-            // The tray icon is disposed before closing so it does not linger in the notification
-            // area after the process ends.
+            // The tray icon is disposed before the process ends so it does not linger in the
+            // notification area.
             this.m_NotifyIcon.Dispose();
-            this.Close();
+            System.Environment.Exit(0);
         }
 
         private void Command_Help()
@@ -286,11 +286,11 @@ namespace obmeno.Pilot.Manager
                         // with the lowercased account name in RunGalvoNix.
                         if (commandList.Length >= 3)
                         {
-                            // An exact match returns without saving, so the list never holds the
-                            // same name twice through this command.
+                            // A match in any case returns without saving, so the list never holds
+                            // the same name twice through this command.
                             foreach (string username in configProperties.UsernameToStart)
                             {
-                                if (username == commandList[2])
+                                if (username.ToLower() == commandList[2])
                                 {
                                     dc.WriteLine(username + " allready in the List");
                                     return;
@@ -309,12 +309,12 @@ namespace obmeno.Pilot.Manager
                         {
                             foreach (string username in configProperties.UsernameToStart)
                             {
-                                if (username == commandList[2])
+                                if (username.ToLower() == commandList[2])
                                 {
                                     // Removing inside the foreach is only safe because the method
                                     // returns immediately afterwards, before the enumerator moves
                                     // on.
-                                    configProperties.UsernameToStart.Remove(commandList[2]);
+                                    configProperties.UsernameToStart.Remove(username);
                                     SaveConfig();
                                     return;
                                 }
@@ -395,14 +395,14 @@ namespace obmeno.Pilot.Manager
 
         private void RunGalvoNix()
         {
-            // The account name is lowercased before the lookup, but Contains compares exactly, so
-            // only list entries stored in lowercase can ever match.
-            if (Environment.UserName.ToLower() == "obmeno-pilot" || configProperties.UsernameToStart.Contains(Environment.UserName.ToLower()))
+            // The account name and the list entries are compared without regard to case.
+            if (Environment.UserName.ToLower() == "obmeno-pilot" || configProperties.UsernameToStart.Exists(u => u.ToLower() == Environment.UserName.ToLower()))
             {
                 Logger.writeToLogFile("INFO: Die Anwendung OBMENO-Pilot wird gestartet.");
                 // The check matches by process name in any session on the machine, so a copy
                 // already running for another user also stops a new start here.
                 var proc = Process.GetProcessesByName("OBMENO-Pilot");
+                foreach (Process pr in proc) pr.Dispose();
 
                 Logger.writeToLogFile($"DEBUG: Prüfe Prozess-Status...");
                 if (proc.Length == 0)
@@ -421,6 +421,7 @@ namespace obmeno.Pilot.Manager
                         Logger.writeToLogFile($"DEBUG: Die Anwendung OBMENO-Pilot wird gestartet.");
                         p.StartInfo = psi;
                         p.Start();
+                        p.Dispose();
                     }
                     else
                     {

@@ -162,14 +162,12 @@ namespace obmeno.VersionControl
         /// </summary>
         public static void CheckFolderStructur()
         {
-            // Path.Combine with a single argument returns that argument unchanged. CreateDirectory
-            // also creates any missing parent folders.
+            // CreateDirectory also creates any missing parent folders.
             if (!System.IO.Directory.Exists
-                (System.IO.Path.Combine
-                (@"C:\obmeno-pilot-data\OBMENO-VersionControl\")))
+                (@"C:\obmeno-pilot-data\OBMENO-VersionControl\"))
             {
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine
-                (@"C:\obmeno-pilot-data\OBMENO-VersionControl\"));
+                System.IO.Directory.CreateDirectory
+                (@"C:\obmeno-pilot-data\OBMENO-VersionControl\");
             }
         }
 

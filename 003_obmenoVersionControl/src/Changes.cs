@@ -1,6 +1,5 @@
 using System;
-using 
- System.Text.RegularExpressions;
+using System.Text.RegularExpressions;
 
 namespace obmeno.VersionControl
 {
@@ -31,7 +30,7 @@ namespace obmeno.VersionControl
                 string csLastName = string.Empty;
                 // Each group matches letters or '*', joined by any single character, so
                 // "john.smith" splits into "john" and "smith".
-                Regex regFullName = new Regex(   @"((?<FirstName>([a-zA-Z*]*)).(?<LastName>([a-zA-Z*]*)))");
+                Regex regFullName = new Regex(@"((?<FirstName>([a-zA-Z*]*)).(?<LastName>([a-zA-Z*]*)))");
                 
                 MatchCollection matches = regFullName.Matches(value);
                 // Every match overwrites the parts, so only the last match is kept; with no match
@@ -40,7 +39,7 @@ namespace obmeno.VersionControl
                 {
                     try
                     {
-                        string csFullFirstName = match.Result(  @"${FirstName}");
+                        string csFullFirstName = match.Result(@"${FirstName}");
                         int namelength = csFullFirstName.Length;
                         // Substring throws for parts under three letters, so "Al" becomes "ERR"
                         // instead of a masked name.
@@ -54,7 +53,7 @@ namespace obmeno.VersionControl
                     }
                     try
                     {
-                        string csFullLastName = match.Result(   @"${LastName}");
+                        string csFullLastName = match.Result(@"${LastName}");
                         int namelength = csFullLastName.Length;
                         csLastName = csFullLastName.Substring(0,3);
                         csLastName = csLastName.PadRight(namelength, '*');

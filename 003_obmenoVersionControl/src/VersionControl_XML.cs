@@ -13,7 +13,7 @@ namespace obmeno.VersionControl
         /// </summary>
         private static string m_csFTP_Adress = "ftp.example";
         private static string m_csFTP_User = "<FTP_USER>";
-        private static string m_csFTP_Keyword = "<FTP_PASSWORD>";
+        private static string m_csFTP_Password = "<FTP_PASSWORD>";
         private static string m_csFileName = "OBMENO-VersionControl.xml";
         /// <summary>
         /// The local and server file paths are static too, so setting them through the instance
@@ -125,16 +125,13 @@ namespace obmeno.VersionControl
         /// </summary>
         public bool SerializeXML()
         {
-            // bLoad holds the success flag of the serializer, despite its name.
-            bool bLoad = Cl_XmlSerDeser<VersionControl_XML>.SerializeXmlFile
+            return Cl_XmlSerDeser<VersionControl_XML>.SerializeXmlFile
                 (m_csFullFileNameLokal, this);
-            return bLoad;
         }
 
         public bool SerializeXML(string filename)
         {
-            bool bLoad = Cl_XmlSerDeser<VersionControl_XML>.SerializeXmlFile(filename, this);
-            return bLoad;
+            return Cl_XmlSerDeser<VersionControl_XML>.SerializeXmlFile(filename, this);
         }
 
         private void Save()
@@ -170,7 +167,7 @@ namespace obmeno.VersionControl
         /// </summary>
         public void Upload_XML_From_FTP()
         {
-            FtpClient clFTP = new FtpClient(m_csFTP_Adress, m_csFTP_User, m_csFTP_Keyword);
+            FtpClient clFTP = new FtpClient(m_csFTP_Adress, m_csFTP_User, m_csFTP_Password);
             try
             {
                 clFTP.Login();
@@ -185,7 +182,7 @@ namespace obmeno.VersionControl
 
         public void Download_XML_From_FTP()
         {
-            FtpClient clFTP = new FtpClient(m_csFTP_Adress, m_csFTP_User, m_csFTP_Keyword);
+            FtpClient clFTP = new FtpClient(m_csFTP_Adress, m_csFTP_User, m_csFTP_Password);
             try
             {
                 clFTP.Login();

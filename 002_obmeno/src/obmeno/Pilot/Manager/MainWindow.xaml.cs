@@ -118,13 +118,10 @@ namespace obmeno.Pilot.Manager
             SystemEvents.SessionSwitch += new SessionSwitchEventHandler(this.SystemEvents_SessionSwitch);
             SystemEvents.PowerModeChanged += new PowerModeChangedEventHandler(this.SystemEvents_PowerModeChanged);
 
-            AppRunningMode appRunningMode;
-            appRunningMode = AppRunningMode.Default;
-
             Logger.writeToLogFile("INFO: Die Config wird geladen.");
             dc.WriteLine("> Lade Konfigurationsdatei...");
 
-            configProperties.AppRunningMode = appRunningMode;
+            configProperties.AppRunningMode = AppRunningMode.Default;
 
             if (!Directory.Exists(clConfig.pathToConfigDirectory))
             {

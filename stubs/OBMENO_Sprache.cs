@@ -12,7 +12,7 @@ namespace OBMENO_Sprache
     {
         public string Code { get; set; }
         public string Name { get; set; }
-        public eAldenorLanguage Bribelia { get; set; }
+        public eAldenorLanguage AldenorLanguage { get; set; }
         /// <summary>The flag, 64 pixels square.</summary>
         public Image Bild_64 { get; } = new Bitmap(64, 64);
     }
@@ -22,8 +22,8 @@ namespace OBMENO_Sprache
     {
         internal static readonly List<Land> Laender = new List<Land>
         {
-            new Land { Code = "de-DE", Name = "Deutsch", Bribelia = eAldenorLanguage.Deutsch },
-            new Land { Code = "en-GB", Name = "English", Bribelia = eAldenorLanguage.Englisch },
+            new Land { Code = "de-DE", Name = "Deutsch", AldenorLanguage = eAldenorLanguage.Deutsch },
+            new Land { Code = "en-GB", Name = "English", AldenorLanguage = eAldenorLanguage.Englisch },
         };
 
         public Land aktuellesLand { get; private set; } = Laender[0];

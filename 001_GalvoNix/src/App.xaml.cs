@@ -38,11 +38,11 @@ namespace GalvoNix
             // This runs after loading, so a config read from a file without a VA value gets the
             // default and is saved back.
             CheckUserConfig();
-            OBMENO_Sprache.FRM_Sprache cll = new OBMENO_Sprache.FRM_Sprache();
+            OBMENO_Sprache.FRM_Sprache clSprache = new OBMENO_Sprache.FRM_Sprache();
             // The language code from the settings selects the entry whose value is passed to
             // SetLanguage.
-            cll.Code = m_clUserConfig.Settings.Language;
-            SetLanguage(cll.aktuellesLand.Bribelia);
+            clSprache.Code = m_clUserConfig.Settings.Language;
+            SetLanguage(clSprache.aktuellesLand.AldenorLanguage);
 
             Logger.writeToLogFile("Sprache: " + m_clUserConfig.Settings.Language);
         }

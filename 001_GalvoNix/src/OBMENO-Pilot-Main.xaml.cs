@@ -595,7 +595,7 @@ namespace GalvoNix
             m_Sprache.Code = frm.neueLaendereinstellung.Code;
             App.m_clUserConfig.Settings.Language = m_Sprache.aktuellesLand.Code;
             App.m_clUserConfig.Save();
-            App.SetLanguage(m_Sprache.aktuellesLand.Bribelia);
+            App.SetLanguage(m_Sprache.aktuellesLand.AldenorLanguage);
             if (LanguageIsChanged != null) LanguageIsChanged(this, EventArgs.Empty);
             frm.Dispose();
             Translate();

@@ -73,8 +73,7 @@ namespace GalvoNix
             if (!Directory.Exists(SavePath) && Directory.Exists(this.galvonixdata))
                 Directory.CreateDirectory(SavePath);
 
-            Serialnumber mySerial = Serialnumber.Instance;
-            string _csSerialnumber = mySerial.GetSerialnumber();
+            string _csSerialnumber = Serialnumber.Instance.GetSerialnumber();
             if (Directory.Exists(this.galvonixdata))
             {
                 // File name is "OBMENO-Pilot-<last five serial characters> -
@@ -209,7 +208,7 @@ namespace GalvoNix
                 }
             }
         }
-        private void OBMENO_Shutdown_Loaded(object sender, RoutedEventArgs e)
+        private void OBMENO_Datensicherung_Loaded(object sender, RoutedEventArgs e)
         {
             // A 10 ms timer defers the backup so the window is shown before the blocking work
             // starts.

@@ -29,8 +29,7 @@ namespace GalvoNix
         private void m_TimerUpdate_Tick(object sender, EventArgs e)
         {
             int _updateTime = m_nTime - m_nUpdate;
-            string _csTime = _updateTime.ToString();
-            this.txt_Shutdown.Content = App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown1", "Fehler") + _csTime + App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown2", "Fehler");
+            this.txt_Shutdown.Content = App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown1", "Fehler") + _updateTime + App.m_cl_gltcLanguageSettings.Translate("txt_Shutdown2", "Fehler");
             if (_updateTime < 0)
             {
                 WindowsController.ExitWindows(RestartOptions.ShutDown, false);

@@ -35,7 +35,7 @@ namespace GalvoNix  {
         internal Page m_Pilot_Tools = null;
         #endregion
 
-        internal Uri m_Pilot_Konifg = new Uri("OBMENO-Pilot-Main.xaml", UriKind.RelativeOrAbsolute);
+        internal Uri m_Pilot_Konfig = new Uri("OBMENO-Pilot-Main.xaml", UriKind.RelativeOrAbsolute);
 
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace GalvoNix  {
             // Runs only for these two Windows accounts and only while OBMENO-Pilot1.xml is
             // absent. The copy in InstallDaten is preferred over the one next to the executable.
             if (System.Environment.UserName == "OBMENO-Pilot" || System.Environment.UserName == "support") {
-                string m_Pfad = System.IO.Path.Combine(new string[] { "C:\\obmeno-pilot-data\\OBMENO-Pilot\\" });
+                string m_Pfad = "C:\\obmeno-pilot-data\\OBMENO-Pilot\\";
                 if (!System.IO.File.Exists(System.IO.Path.Combine(m_Pfad, "OBMENO-Pilot1.xml"))) {
                     System.Diagnostics.Process m_Start = new System.Diagnostics.Process();
                     string m_Programm = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InstallDaten", "OBMENO-Pilot_Autostart.exe");

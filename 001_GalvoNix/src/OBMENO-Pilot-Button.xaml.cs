@@ -39,8 +39,7 @@ namespace GalvoNix
             this.Programm.Version = string.Empty;
             this.Programm.NewVersion = false;
             this.Programm.IsEnabled = false;
-            Image _myImage = new Image();
-            this.Programm.MyImage = _myImage; // default Image: Transparent 
+            this.Programm.MyImage = new Image(); // default Image: Transparent 
             this.Programm.Programm = GalvoNix.Programm.eProgramm.None;
             this.Programm.FilePath = string.Empty;
             this.InitializeComponent();

@@ -126,19 +126,18 @@ namespace GalvoNix
             m_AfterLoadTimer.Tick += new System.EventHandler(clAfterLoad);
             m_AfterLoadTimer.Start();
 
-            var userConfigPath = UserConfigPath;
-            if (App.m_clUserConfig == null) App.m_clUserConfig = new CL_UserConfig(userConfigPath);
+            if (App.m_clUserConfig == null) App.m_clUserConfig = new CL_UserConfig(UserConfigPath);
 
-            if (!File.Exists(userConfigPath))
+            if (!File.Exists(UserConfigPath))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(userConfigPath));
-                Cl_XmlSerDeser<CL_UserConfig>.SerializeXmlFile(userConfigPath, App.m_clUserConfig);
+                Directory.CreateDirectory(Path.GetDirectoryName(UserConfigPath));
+                Cl_XmlSerDeser<CL_UserConfig>.SerializeXmlFile(UserConfigPath, App.m_clUserConfig);
             }
             else
             {
                 try
                 {
-                    App.m_clUserConfig = Cl_XmlSerDeser<CL_UserConfig>.DeserializeXMLFile(userConfigPath);
+                    App.m_clUserConfig = Cl_XmlSerDeser<CL_UserConfig>.DeserializeXMLFile(UserConfigPath);
                 }
                 catch (Exception ex) { Logger.writeToLogFile("Fehler beim Laden von UserConfig " + ex); }
 

@@ -237,12 +237,6 @@ namespace GalvoNix  {
 
 
         public void Check_InstallAndUpdate() {
-
-
-            string m_Txt_Done = App.m_cl_gltcLanguageSettings.Translate("txt_NichtInstalliert", "Fehler");
-            string m_Txt_FalscheVersion = App.m_cl_gltcLanguageSettings.Translate("txt_Version", "Fehler");
-
-
             // Handlers are removed before the buttons are re-added, so repeated calls from Loaded
             // and Translate do not attach Start_Programm twice. The cast throws if a panel holds
             // anything other than a GalvoNix_Button.

@@ -200,7 +200,7 @@ namespace GalvoNix
 
             txt_DateTime.Text = DateTime.Now.ToString("dd.MM.yyyy - HH:mm");
             m_nUpdates++;
-            if (m_nUpdates > 5)
+            if (m_nUpdates > m_nMaxCheck)
             {
                 m_nUpdates = 0;
             }
@@ -212,7 +212,7 @@ namespace GalvoNix
 
             if (m_BackupRequired)
             {
-                if (m_nUpdates == 5)
+                if (m_nUpdates == m_nMaxCheck)
                 {
                     if (btn_Main_Datensicherung.GetIsGreen()) btn_Main_Datensicherung.SetIsGreen(false);
                     else btn_Main_Datensicherung.SetIsGreen(true);
